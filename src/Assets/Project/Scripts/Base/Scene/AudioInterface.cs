@@ -1,0 +1,25 @@
+using UnityEngine;
+using Assets.Project.Scripts.Base.DTO;
+
+namespace Assets.Project.Scripts.Base.Scene
+{
+	/// <summary>
+	/// Интерфейс аудио
+	/// </summary>
+    public interface AudioInterface
+    {
+		/// <summary>
+		/// Проиграть звук
+		/// </summary>
+		/// <param name="soundId">ID звука</param>
+        float Set(int soundId);
+		/// <summary>
+		/// Удаление
+		/// </summary>
+		void Remove();
+		/// <summary>
+		/// Принять громкость
+		/// </summary>
+		void ApplyVolume();
+    }
+}
