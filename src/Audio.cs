@@ -1,5 +1,4 @@
-using Common;
-using Framework.Api;
+using Assets.Project.Scripts.Base.Scene;
 using UnityEngine;
 
 /// <summary>

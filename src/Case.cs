@@ -1,3 +1,5 @@
+using Assets.Project.Scripts.Base.Scenario;
+using Assets.Project.Scripts.Base.Scene;
 public class Case : UIControl
 {
 	private const int numItems = 6;

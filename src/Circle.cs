@@ -1,3 +1,4 @@
+using Assets.Project.Scripts.Base.Scenario;
 /// <summary>
 /// Ring menu of verbs shown around a tapped scene object; each item is a child "itemN" holding an
 /// "icon" button whose label is the verb or an inventory item name.

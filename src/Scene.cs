@@ -3,10 +3,8 @@ using System.Collections;                   //IEnumerator
 using System.Collections.Generic;          //List<>
 using System.Linq;
 using UnityEngine;
-using Assets.Helpers;
-using Assets.Base;
-using Assets.Base.Scene;
-using Assets.Project.Scripts.Base.KeyValue;
+using Assets.Project.Scripts.Base.Scene;
+using Action = Assets.Project.Scripts.Base.Scenario.Action;
 using Assets.Project.Scripts.Base.Scene.Delineation;
 using Assets.Project.Scripts.Base.Scene.Dialog;
 
@@ -15,7 +13,7 @@ interface SceneInterface
     Dialogs Dialogs();
 }
 
-public class Scene : MonoBehaviour, SceneInterface
+public class Scene : MonoBehaviour, SceneInterface, Assets.Project.Scripts.Base.Scene.SceneInterface
 {
     public class SortSet
     {
@@ -31,7 +29,7 @@ public class Scene : MonoBehaviour, SceneInterface
     private MeshFilter filter;
 
     [HideInInspector]
-    public MapPart currentMap = null;
+    public MapPart currentMap = MapPart.noneMap;
     [HideInInspector]
     public bool FloatingCamera = false;
     public AudioClip SoundEffects;
@@ -1310,7 +1308,7 @@ public class Scene : MonoBehaviour, SceneInterface
         }
     }
 
-    public bool ExecuteScenario(Action currentAction, string objectName, string itemName)
+    public bool ExecuteScenario(Action currentAction, string objectName, string itemName = null)
     {
         if (null == objectName)
         {

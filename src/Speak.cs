@@ -1,5 +1,5 @@
 using UnityEngine;
-using Framework.Api;
+using Assets.Project.Scripts.Base.Scene;
 
 /// <summary>
 /// Provides a definition of a Speak that plays voice tracks

@@ -1,3 +1,4 @@
+using Assets.Project.Scripts.Base.Scenario;
 using UnityEngine;
 
 public class Star : UIControl

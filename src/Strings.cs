@@ -1,3 +1,4 @@
+using Assets.Project.Scripts.Base.Scene;
 using UnityEngine;
 
 // класс с текстами на языке игры

@@ -1,3 +1,4 @@
+using Assets.Project.Scripts.Base.Scene;
 using UnityEngine;
 using System.Text;
 using System.Xml.Serialization;

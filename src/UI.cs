@@ -1,3 +1,5 @@
+using Assets.Project.Scripts.Base.Scenario;
+using Assets.Project.Scripts.Base.Scene;
 [System.Serializable]
 public class UI : UIControl, UIInterface
 {
@@ -1530,7 +1532,7 @@ public class UI : UIControl, UIInterface
     /// Nothing happens unless the name changes. The old object is restored and its shape cleared
     /// before the new name is stored.
     /// </summary>
-    public void SetFocusedObject(string text, SceneObject sceneObject)
+    public void SetFocusedObject(string text, SceneObject sceneObject = null)
     {
         if (focusedObjectName != text)
         {

@@ -1,5 +1,3 @@
-using Assets.Project.Scripts.BaseScene;
-using Assets.Project.Scripts.Utils;
 using UnityEngine;
 using System.Collections.Generic;
 //------------------------------------------------------------------------

@@ -10,5 +10,6 @@ public enum UIEvents
     rightMouseDown,
     mouseMove,
     mouseEnter,
-    mouseLeave
+    mouseLeave,
+    tapAbort
 }

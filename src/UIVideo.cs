@@ -1,4 +1,3 @@
-using Assets.Project.Scripts.GameLogic;
 using UnityEngine;
 //------------------------------------------------------------------------
 public class UIVideo : UIControl

@@ -13,9 +13,9 @@ namespace Base.Scene.Delineation
     [Serializable]
 		public class DelineationObjects  
 		{
-				[XmlArrayItem("DefaultScenario")]
+				[XmlElement("DefaultScenario")]
 				public string DefaultScenario;
-				[XmlArrayItem("EndScenario")]
+				[XmlElement("EndScenario")]
 				public string EndScenario;
 				/// <summary>
 				/// Read as a "StartScenario" element holding one "item" element per scenario name.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Project.Scripts.Base.DTO;
 
 namespace Assets.Project.Scripts.Base.Scene
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using Assets.Project.Scripts.BaseScene;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Project.Scripts.Base.DTO;
 using Assets.Project.Scripts.Base.Scenario;
 
 namespace Assets.Project.Scripts.Base.Scene
@@ -157,7 +155,7 @@ namespace Assets.Project.Scripts.Base.Scene
 		/// <param name="currentAction">Активное действие сцены</param>
 		/// <param name="objectName">Имя объекта сцены</param>
 		/// <param name="itemName">Имя иконки активного предмета</param>
-        bool ExecuteScenario( Action currentAction, string objectName, string itemName);
+        bool ExecuteScenario( Action currentAction, string objectName, string itemName = null);
         /// <summary>
 		/// Получить возможные действия над объектом
 		/// </summary>
