@@ -1,0 +1,6 @@
+/// <summary>
+/// Интерфейс UI
+/// </summary>
+public interface UIInterface
+{
+}
