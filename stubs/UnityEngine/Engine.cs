@@ -83,13 +83,27 @@ namespace UnityEngine
 				}
 			return list;
 		}
-		internal static GameObject Find(string name)
+		// the first pick along the active objects, in the same order
+		internal static T First<T>(Func<GameObject, T> pick) where T : class
 		{
-			foreach (var g in SceneObjects())
-				if (g.name == name)
-					return g;
+			foreach (var g in roots)
+				if (g.active)
+				{
+					var r = First(g, pick);
+					if (r != null)
+						return r;
+				}
 			return null;
 		}
+		static T First<T>(GameObject g, Func<GameObject, T> pick) where T : class
+		{
+			var r = pick(g);
+			foreach (var t in g.tr.children)
+				if (r == null && t.go.active)
+					r = First(t.go, pick);
+			return r;
+		}
+		internal static GameObject Find(string name) { return First(g => g.name == name ? g : null); }
 
 		// ---- engine callbacks, by reflection (private ones too), cached per type
 		static MethodInfo Method(Type type, string name)
@@ -654,7 +668,7 @@ namespace UnityEngine
 		internal static void StopCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			foreach (var c in routines.ToArray())
-				if (c.owner == mb && c.first == routine)
+				if (ReferenceEquals(c.owner, mb) && c.first == routine)
 					Stop(c);
 		}
 		internal static void StopCoroutines(MonoBehaviour mb)

@@ -20,11 +20,13 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (var g in Engine.SceneObjects())
+				return Engine.First(g =>
+				{
 					foreach (var c in g.components)
 						if (c is Camera && ((Camera)c).isEnabled)
 							return (Camera)c;
-				return null;
+					return null;
+				});
 			}
 		}
 		public float aspect { get { return (float)Screen.width / Screen.height; } }

@@ -43,8 +43,14 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			var all = FindObjectsOfType<T>();
-			return all.Length > 0 ? all[0] : null;
+			return Engine.First(g =>
+			{
+				var found = g as T;
+				foreach (var c in g.components)
+					if (found == null && c is T && (!(c is Behaviour) || ((Behaviour)c).isEnabled))
+						found = (T)(Object)c;
+				return found;
+			});
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{

@@ -1,5 +1,4 @@
-// Stand-in for the platform's sign-in and achievements services (Unity's Social API with the platform plug-in):
-// not their code; it signs in locally, at once, and keeps the reported progress in memory.
+// Stand-in for the Unity engine's Social API and the platform's sign-in and achievements services: not their code; it signs in locally and keeps the reported progress in memory.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
