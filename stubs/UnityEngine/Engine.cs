@@ -756,7 +756,16 @@ namespace UnityEngine
 			foreach (var t in Object.FindObjectsOfType<EventTrigger>())
 				foreach (var e in t.triggers.ToArray())
 					if (e.eventID == type && e.callback != null)
-						e.callback.Invoke(new BaseEventData());
+					{
+						try
+						{
+							e.callback.Invoke(new BaseEventData());
+						}
+						catch (Exception ex)
+						{
+							Debug.LogException(ex);
+						}
+					}
 		}
 		internal static void SetPause(bool paused)
 		{
