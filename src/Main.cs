@@ -67,6 +67,8 @@ public class Main : MonoBehaviour
 
     private States states = new States();
     private Scene location;
+    private Scene leaving;
+    private bool loading;
     private bool startScenarios = true;
     private byte[] screenshot;
     private int hint;
@@ -136,6 +138,15 @@ public class Main : MonoBehaviour
 
     void Update()
     {
+        // A location loaded is set up here, before its own first Update.
+        if (loading)
+        {
+            Scene loaded = FindObjectOfType<Scene>();
+            if ((null != loaded) && (loaded != leaving))
+            {
+                InitializeLocation(loaded);
+            }
+        }
         if (Paused())
         {
             return;
@@ -317,8 +328,8 @@ public class Main : MonoBehaviour
     //---Локации
 
     /// <summary>
-    /// The state of the location left is kept and it becomes the previous location. The rest runs
-    /// on Main, so it goes on when the caller's object is hidden.
+    /// The state of the location left is kept and it becomes the previous location. Main sets the
+    /// new location up in its Update, so it goes on when the caller's object is hidden.
     /// </summary>
     public IEnumerator LoadLocation(string name)
     {
@@ -338,20 +349,17 @@ public class Main : MonoBehaviour
     private void OpenLocation(string name)
     {
         states.location = name;
+        leaving = location;
         scene = null;
         location = null;
+        loading = true;
         UnityEngine.SceneManagement.SceneManager.LoadScene(name);
-        StartCoroutine(InitializeLocation());
     }
 
-    private IEnumerator InitializeLocation()
+    private void InitializeLocation(Scene loaded)
     {
-        Scene loaded = null;
-        while (null == loaded)
-        {
-            yield return null;
-            loaded = FindObjectOfType<Scene>();
-        }
+        loading = false;
+        leaving = null;
         location = loaded;
         scene = loaded;
         hint = 0;
