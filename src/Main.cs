@@ -26,7 +26,6 @@ public class Main : MonoBehaviour
         public string location;
         public string previousLocation;
         public string controller;
-        public string endScenario;
         public string timeStamp;
         public List<LocationState> locations = new List<LocationState>();
         public List<string> inventory = new List<string>();
@@ -69,7 +68,6 @@ public class Main : MonoBehaviour
     private Scene location;
     private Scene leaving;
     private bool loading;
-    private bool startScenarios = true;
     private byte[] screenshot;
     private int hint;
     private List<InventoryObject> catalogue = new List<InventoryObject>();
@@ -370,7 +368,6 @@ public class Main : MonoBehaviour
         strings.SetFirstString(loaded.GetLocationName().GetHashCode());
         loaded.Initialize();
         ui.ApplyInterface();
-        startScenarios = true;
     }
 
     public string GetPreviousLocationName()
@@ -378,16 +375,19 @@ public class Main : MonoBehaviour
         return states.previousLocation;
     }
 
+    /// <summary>
+    /// Every entry plays the location's scenarios: the start one only while the location has no
+    /// stored state, the default one always (it sets the location up; positions are not stored).
+    /// </summary>
     public bool StartScenarios()
     {
-        return startScenarios;
+        return true;
     }
 
     public void NewGame()
     {
         states = new States();
         storedEndScenario = null;
-        startScenarios = true;
         OpenLocation("Location01");
     }
 
@@ -399,9 +399,8 @@ public class Main : MonoBehaviour
     public void LoadGame(int slot)
     {
         states = StatesLoad(slot);
-        storedEndScenario = states.endScenario;
-        // A loaded game goes on where it was saved: no start scenarios.
-        startScenarios = false;
+        // The end scenario of the location left before the save has played already.
+        storedEndScenario = null;
         OpenLocation(states.location);
     }
 
@@ -496,7 +495,6 @@ public class Main : MonoBehaviour
         stored.objects = new List<int>();
         scene.Export(ref stored.objects);
         states.controller = scene.GetActiveControllerName();
-        states.endScenario = storedEndScenario;
         return true;
     }
 
