@@ -26,7 +26,6 @@ public class Main : MonoBehaviour
         public string location;
         public string previousLocation;
         public string controller;
-        public string endScenario;
         public string timeStamp;
         public List<LocationState> locations = new List<LocationState>();
         public List<string> inventory = new List<string>();
@@ -67,7 +66,8 @@ public class Main : MonoBehaviour
 
     private States states = new States();
     private Scene location;
-    private bool startScenarios = true;
+    private Scene leaving;
+    private bool loading;
     private byte[] screenshot;
     private int hint;
     private List<InventoryObject> catalogue = new List<InventoryObject>();
@@ -136,6 +136,15 @@ public class Main : MonoBehaviour
 
     void Update()
     {
+        // A location loaded is set up here, before its own first Update.
+        if (loading)
+        {
+            Scene loaded = FindObjectOfType<Scene>();
+            if ((null != loaded) && (loaded != leaving))
+            {
+                InitializeLocation(loaded);
+            }
+        }
         if (Paused())
         {
             return;
@@ -317,8 +326,8 @@ public class Main : MonoBehaviour
     //---Локации
 
     /// <summary>
-    /// The state of the location left is kept and it becomes the previous location. The rest runs
-    /// on Main, so it goes on when the caller's object is hidden.
+    /// The state of the location left is kept and it becomes the previous location. Main sets the
+    /// new location up in its Update, so it goes on when the caller's object is hidden.
     /// </summary>
     public IEnumerator LoadLocation(string name)
     {
@@ -338,20 +347,17 @@ public class Main : MonoBehaviour
     private void OpenLocation(string name)
     {
         states.location = name;
+        leaving = location;
         scene = null;
         location = null;
+        loading = true;
         UnityEngine.SceneManagement.SceneManager.LoadScene(name);
-        StartCoroutine(InitializeLocation());
     }
 
-    private IEnumerator InitializeLocation()
+    private void InitializeLocation(Scene loaded)
     {
-        Scene loaded = null;
-        while (null == loaded)
-        {
-            yield return null;
-            loaded = FindObjectOfType<Scene>();
-        }
+        loading = false;
+        leaving = null;
         location = loaded;
         scene = loaded;
         hint = 0;
@@ -362,7 +368,6 @@ public class Main : MonoBehaviour
         strings.SetFirstString(loaded.GetLocationName().GetHashCode());
         loaded.Initialize();
         ui.ApplyInterface();
-        startScenarios = true;
     }
 
     public string GetPreviousLocationName()
@@ -370,16 +375,19 @@ public class Main : MonoBehaviour
         return states.previousLocation;
     }
 
+    /// <summary>
+    /// Every entry plays the location's scenarios: the start one only while the location has no
+    /// stored state, the default one always (it sets the location up; positions are not stored).
+    /// </summary>
     public bool StartScenarios()
     {
-        return startScenarios;
+        return true;
     }
 
     public void NewGame()
     {
         states = new States();
         storedEndScenario = null;
-        startScenarios = true;
         OpenLocation("Location01");
     }
 
@@ -391,9 +399,8 @@ public class Main : MonoBehaviour
     public void LoadGame(int slot)
     {
         states = StatesLoad(slot);
-        storedEndScenario = states.endScenario;
-        // A loaded game goes on where it was saved: no start scenarios.
-        startScenarios = false;
+        // The end scenario of the location left before the save has played already.
+        storedEndScenario = null;
         OpenLocation(states.location);
     }
 
@@ -488,7 +495,6 @@ public class Main : MonoBehaviour
         stored.objects = new List<int>();
         scene.Export(ref stored.objects);
         states.controller = scene.GetActiveControllerName();
-        states.endScenario = storedEndScenario;
         return true;
     }
 
