@@ -92,6 +92,7 @@ public class Main : MonoBehaviour
         speak = GetComponent<Speak>();
         audio = GetComponent<Audio>();
         ui = FindObjectOfType<UI>();
+        scene = null;
         scenario = new Scenario();
         // The music source is added after the object's own AudioSource, which Speak and Audio
         // find with GetComponent.
