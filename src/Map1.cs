@@ -17,7 +17,7 @@ public class Map1 : Map
 	public override void Show(bool show, bool attenuate = true)
     {
         base.Show(show, true);
-        GetControl("F2PMapX2").Show(!Main.instance.buyFullVersion);
+        GetControl("F2PMapX2").Show(false);
 		if (show)
 		{
             // The map flag chooses between two versions of location 27, with the TRASH overlay

@@ -124,7 +124,7 @@ public class GameStateTests
 	}
 
 	[Fact]
-	public void MapShowsTheOverlaysOfTheVariablesLoadsALocationAndOpensTheF2PWindow()
+	public void MapShowsTheOverlaysOfTheVariablesAndLoadsALocation()
 	{
 		Start();
 		Game.NewGame();
@@ -139,9 +139,9 @@ public class GameStateTests
 		Assert.False(Shown("ui/Map1/LOC21a"));
 		Assert.False(Shown("ui/Map1/TRASH"));
 
-		Game.Do("tap ui/Map1/F2PMapX2", "wait 1");
-		Assert.True(Shown("ui/F2PWindow"));
-		Game.Do("tap ui/F2PWindow/Close", "wait 0.5", "tap ui/Map1/LOC02", "wait 3");
+		// Map1 hides its F2P button whenever it shows.
+		Assert.False(Shown("ui/Map1/F2PMapX2"));
+		Game.Do("tap ui/Map1/LOC02", "wait 3");
 		Assert.Equal("Location02", Main.scene.GetLocationName());
 		Assert.False(Shown("ui/Map1"));
 	}
@@ -269,7 +269,10 @@ public class GameStateTests
 	{
 		Start();
 		Game.NewGame();
-		Game.Do("wait 8", "press Case", "wait 1", "tap ui/Case/Map", "wait 1", "tap ui/Map1/F2PMapX2", "wait 1", "tap ui/F2PWindow/Buy", "wait 1");
+		// Nothing in this version shows F2PWindow (Map1 hides F2PMapX2): it is shown as its button would.
+		Game.Do("wait 8");
+		Main.ui.GetControl("F2PWindow").Show(true);
+		Game.Do("wait 1", "tap ui/F2PWindow/Buy", "wait 1");
 		Assert.True(Shown("ui/F2PWindow"));
 		Assert.False(Main.instance.buyFullVersion);
 		try
@@ -283,7 +286,6 @@ public class GameStateTests
 			Main.instance.buyFullVersion = false;
 		}
 
-		Game.Do("rtap ui/Map1", "wait 0.5");
 		Console("f2p");
 		Assert.True(Shown("ui/F2PWindow2"));
 		Game.Do("tap ui/F2PWindow2/Buy", "wait 1");
