@@ -93,6 +93,7 @@ public class Main : MonoBehaviour
         audio = GetComponent<Audio>();
         ui = FindObjectOfType<UI>();
         scenario = new Scenario();
+        scene = null;
         // The music source is added after the object's own AudioSource, which Speak and Audio
         // find with GetComponent.
         music = gameObject.AddComponent<AudioSource>();

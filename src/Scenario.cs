@@ -186,6 +186,11 @@ public class Scenario : ScenarioInterface
             Main.speak.Remove();
             Main.subtitles.Remove();
         }
+        else if ("showAnim" == words[0])
+        {
+            // ShowAnim без анимации прячет её
+            Main.ui.ShowAnim(0);
+        }
         wait = Wait.none;
     }
 
