@@ -94,6 +94,7 @@ public class Main : MonoBehaviour
         ui = FindObjectOfType<UI>();
         scene = null;
         scenario = new Scenario();
+        scene = null;
         // The music source is added after the object's own AudioSource, which Speak and Audio
         // find with GetComponent.
         music = gameObject.AddComponent<AudioSource>();
