@@ -94,7 +94,6 @@ public class Main : MonoBehaviour
         ui = FindObjectOfType<UI>();
         scene = null;
         scenario = new Scenario();
-        scene = null;
         // The music source is added after the object's own AudioSource, which Speak and Audio
         // find with GetComponent.
         music = gameObject.AddComponent<AudioSource>();
