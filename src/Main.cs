@@ -62,6 +62,7 @@ public class Main : MonoBehaviour
     private float pausedTotal;
 
     private AudioSource music;
+    private AudioSource effects;
     private GameObject cameraRoot;
 
     private States states = new States();
@@ -98,6 +99,8 @@ public class Main : MonoBehaviour
         // find with GetComponent.
         music = gameObject.AddComponent<AudioSource>();
         music.loop = true;
+        effects = gameObject.AddComponent<AudioSource>();
+        effects.loop = true;
         LoadStrings();
     }
 
@@ -207,6 +210,7 @@ public class Main : MonoBehaviour
         }
         speak.ApplyVolume();
         audio.ApplyVolume();
+        effects.volume = volume;
     }
 
     public float SettingsGetMusicVolume()
@@ -365,6 +369,13 @@ public class Main : MonoBehaviour
         loaded.SetActiveControllerName(states.controller);
         Camera.main.GetComponent<MainCamera>().SetFloating(loaded.IsFloatingCamera());
         MusicSetMusic(loaded.GetMusic());
+        //---Звуковой фон локации
+        effects.clip = loaded.GetSoundEffect();
+        effects.volume = volume;
+        if (null != effects.clip)
+        {
+            effects.Play();
+        }
         // The location's strings begin at the line keyed with its name.
         strings.SetFirstString(loaded.GetLocationName().GetHashCode());
         loaded.Initialize();
@@ -419,6 +430,8 @@ public class Main : MonoBehaviour
         speak.Remove();
         subtitles.Remove();
         audio.Remove();
+        effects.Stop();
+        scene.ReleaseShape();
         foreach (Transform curr in FindObjectsOfType<Transform>())
         {
             if ((null == curr.parent) && (curr.gameObject != gameObject) && (curr.gameObject != cameraRoot))

@@ -210,6 +210,10 @@ public class MainStartTests
 		Assert.Equal("musicLocation01", Music().clip.name);
 		Assert.True(Music().isPlaying);
 		Assert.True(Music().loop);
+		// and its sound effect loops beside it
+		var effects = GameObject.Find("Main").GetComponents<AudioSource>()[2];
+		Assert.Equal("effectsLocation01", effects.clip.name);
+		Assert.True(effects.isPlaying);
 	}
 
 	//------------------------------------------------------------------------
