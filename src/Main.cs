@@ -67,7 +67,6 @@ public class Main : MonoBehaviour
 
     private States states = new States();
     private Scene location;
-    private Scene leaving;
     private bool loading;
     private byte[] screenshot;
     private int hint;
@@ -80,6 +79,7 @@ public class Main : MonoBehaviour
         DontDestroyOnLoad(gameObject);
         cameraRoot = Camera.main.transform.root.gameObject;
         DontDestroyOnLoad(cameraRoot);
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += SceneLoaded;
         isMobile = Application.isMobilePlatform;
 
         volume = PlayerPrefs.GetFloat("Volume", 1.0f);
@@ -138,17 +138,17 @@ public class Main : MonoBehaviour
         ui.ShowIntroMenu();
     }
 
-    void Update()
+    // A location loaded is set up before its objects' Start and first Update.
+    void SceneLoaded(UnityEngine.SceneManagement.Scene loadedScene, UnityEngine.SceneManagement.LoadSceneMode mode)
     {
-        // A location loaded is set up here, before its own first Update.
         if (loading)
         {
-            Scene loaded = FindObjectOfType<Scene>();
-            if ((null != loaded) && (loaded != leaving))
-            {
-                InitializeLocation(loaded);
-            }
+            InitializeLocation(FindObjectOfType<Scene>());
         }
+    }
+
+    void Update()
+    {
         if (Paused())
         {
             return;
@@ -332,7 +332,7 @@ public class Main : MonoBehaviour
 
     /// <summary>
     /// The state of the location left is kept and it becomes the previous location. Main sets the
-    /// new location up in its Update, so it goes on when the caller's object is hidden.
+    /// new location up once it is loaded, so it goes on when the caller's object is hidden.
     /// </summary>
     public IEnumerator LoadLocation(string name)
     {
@@ -352,7 +352,6 @@ public class Main : MonoBehaviour
     private void OpenLocation(string name)
     {
         states.location = name;
-        leaving = location;
         scene = null;
         location = null;
         loading = true;
@@ -362,7 +361,6 @@ public class Main : MonoBehaviour
     private void InitializeLocation(Scene loaded)
     {
         loading = false;
-        leaving = null;
         location = loaded;
         scene = loaded;
         hint = 0;

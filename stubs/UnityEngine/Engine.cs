@@ -52,6 +52,7 @@ namespace UnityEngine
 			Resources.ClearCache();
 			PlayerPrefs.Reload();
 			Social.Reset();
+			SceneManagement.SceneManager.Reset();
 		}
 
 		// ---- hierarchy walks
@@ -446,6 +447,7 @@ namespace UnityEngine
 					building--;
 				}
 				AwakePending();
+				SceneManagement.SceneManager.Loaded(name);
 			}
 		}
 		internal static void RegisterPrefab(string path, GameObject prefab)

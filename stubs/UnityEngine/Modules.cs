@@ -30,6 +30,7 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	[Serializable]
 	public abstract class UnityEvent<T0>
@@ -103,9 +104,15 @@ namespace UnityEngine.SceneManagement
 		public string name { get { return sceneName; } }
 	}
 
+	public enum LoadSceneMode { Single, Additive }
+
 	// The scenes are the builders registered with Host.RegisterScene; a load is carried out at the end of the frame.
+	// sceneLoaded is raised once the new scene's objects are awake, before their Start.
 	public static class SceneManager
 	{
+		public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+		internal static void Loaded(string name) { if (sceneLoaded != null) sceneLoaded(new Scene { sceneName = name }, LoadSceneMode.Single); }
+		internal static void Reset() { sceneLoaded = null; }
 		public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName); }
 		public static Scene GetActiveScene() { return new Scene { sceneName = Engine.sceneName }; }
 	}
