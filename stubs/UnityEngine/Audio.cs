@@ -9,7 +9,6 @@ namespace UnityEngine
 		int sampleCount, channelCount, rate;
 		AudioClip() { }
 		public float length { get { return len; } }
-		public int samples { get { return sampleCount; } }
 		public int channels { get { return channelCount; } }
 		public int frequency { get { return rate; } }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -55,7 +54,6 @@ namespace UnityEngine
 			playing = false;
 			t = 0;
 		}
-		public void Pause() { playing = false; }
 		internal void OnActivate()
 		{
 			activated = true;

@@ -95,7 +95,6 @@ namespace UnityEngine
 		public static void Label(Rect position, string text, GUIStyle style) { Host.labels.Add(text ?? ""); }
 		public static void Box(Rect position, GUIContent content) { }
 		public static void Box(Rect position, string text) { }
-		public static void DrawTexture(Rect position, Texture image) { }
 		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { }
 	}
 

@@ -31,7 +31,6 @@ namespace UnityEngine
 		}
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			var c = transform.position;
@@ -155,7 +154,6 @@ namespace UnityEngine
 			uvs = new Vector2[0];
 			tris = new int[0];
 		}
-		public void RecalculateBounds() { }
 	}
 
 	public class Shader : Object
@@ -218,14 +216,6 @@ namespace UnityEngine
 			p[i + 1] = Byte(color.g);
 			p[i + 2] = Byte(color.b);
 			p[i + 3] = Byte(color.a);
-		}
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, w - 1);
-			y = Mathf.Clamp(y, 0, h - 1);
-			int i = (y * w + x) * 4;
-			var p = Pixels;
-			return new Color(p[i] / 255f, p[i + 1] / 255f, p[i + 2] / 255f, p[i + 3] / 255f);
 		}
 		static byte Byte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255); }
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
@@ -304,7 +294,6 @@ namespace UnityEngine
 			info = new CharacterInfo();
 			return false;
 		}
-		public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
 	}
 
 	public struct CharacterInfo

@@ -114,7 +114,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 		internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
 		{
 			base.CopyFrom(src, map);
@@ -203,9 +202,7 @@ namespace UnityEngine
 		internal List<Transform> children = new List<Transform>();
 
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
-		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 		public Vector3 position
 		{
 			get { return parentT == null ? lp : parentT.TransformPoint(lp); }
@@ -271,7 +268,6 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		Vector2 size = new Vector2(100, 100), piv = new Vector2(0.5f, 0.5f);
-		public Vector2 sizeDelta { get { return size; } set { size = value; } }
 		public Vector2 pivot { get { return piv; } set { piv = value; } }
 		public Rect rect { get { return new Rect(-piv.x * size.x, -piv.y * size.y, size.x, size.y); } }
 		internal override void CopyFrom(Component src, Dictionary<Object, Object> map)

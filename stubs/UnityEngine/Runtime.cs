@@ -11,11 +11,9 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get { return (float)Engine.now; } }
-		public static float realtimeSinceStartup { get { return (float)Engine.now; } }
 		public static float deltaTime { get { return Engine.deltaTime; } }
 		public static float smoothDeltaTime { get { return Engine.deltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static int frameCount { get { return Engine.frame; } }
 	}
 
 	public static class Screen
@@ -41,7 +39,6 @@ namespace UnityEngine
 			float v;
 			return Engine.axes.TryGetValue(axisName, out v) ? v : 0;
 		}
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static Vector3 mousePosition { get { return Host.mousePosition; } }
 	}
 
@@ -118,11 +115,9 @@ namespace UnityEngine
 	}
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1; } }
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		byte[] data;
 		public WWW(string url)
@@ -140,7 +135,6 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text { get { return data == null ? "" : new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd(); } }
-		public void Dispose() { }
 	}
 
 	public class TextAsset : Object
@@ -328,18 +322,7 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key)
-		{
-			Values.Remove(key);
-			Save();
-		}
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
 		public static void Save()
 		{
 			var lines = new List<string>();

@@ -9,15 +9,6 @@ namespace UnityEngine.SocialPlatforms
 	{
 		void Authenticate(Action<bool> callback);
 		bool authenticated { get; }
-		string userName { get; }
-		string id { get; }
-	}
-
-	public interface IAchievement
-	{
-		string id { get; set; }
-		double percentCompleted { get; set; }
-		bool completed { get; }
 	}
 }
 
@@ -35,15 +26,6 @@ namespace UnityEngine
 					callback(true);
 			}
 			public bool authenticated { get { return signedIn; } }
-			public string userName { get { return "Player"; } }
-			public string id { get { return "0"; } }
-		}
-
-		class Achievement : IAchievement
-		{
-			public string id { get; set; }
-			public double percentCompleted { get; set; }
-			public bool completed { get { return percentCompleted >= 100; } }
 		}
 
 		static LocalUser user = new LocalUser();
@@ -60,13 +42,6 @@ namespace UnityEngine
 			Social.progress[achievementID] = progress;
 			if (callback != null)
 				callback(true);
-		}
-		public static void LoadAchievements(Action<IAchievement[]> callback)
-		{
-			var list = new List<IAchievement>();
-			foreach (var pair in progress)
-				list.Add(new Achievement { id = pair.Key, percentCompleted = pair.Value });
-			callback(list.ToArray());
 		}
 		public static void ShowAchievementsUI() { Debug.Log("Achievements UI"); }
 		// the platform plug-in's sign-out

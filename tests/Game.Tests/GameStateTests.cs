@@ -8,13 +8,8 @@ using Xunit;
 /// </summary>
 public class GameStateTests
 {
-	/// <summary>
-	/// Game.Start, with Main's static scene cleared: a fresh program has none, but the static
-	/// world keeps the last test's (destroyed) location.
-	/// </summary>
 	static string Start(string dataPath = null)
 	{
-		Main.scene = null;
 		return Game.Start(false, dataPath);
 	}
 
@@ -234,7 +229,6 @@ public class GameStateTests
 		Game.Do("tap ui/mainMenu/MAIN/ContinueGame", "wait 3");
 		Assert.Equal("Location02", Main.scene.GetLocationName());
 
-		Main.scene = null;
 		Game.Start(true, data);
 		Game.Do("wait 5", "tap ui/mainMenu/MAIN/ContinueGame", "wait 3");
 		Assert.Equal("Location02", Main.scene.GetLocationName());
@@ -323,7 +317,6 @@ public class GameStateTests
 		Save(4);
 		QuitToMainMenu();
 
-		Main.scene = null;
 		Game.Start(false, data);
 		Game.Do("wait 5", "tap ui/mainMenu/MAIN/LoadGame", "wait 1", "tap ui/SaveLoadMenu/Slot4", "wait 3");
 		Assert.Equal("Location02", Main.scene.GetLocationName());

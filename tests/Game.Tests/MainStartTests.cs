@@ -179,23 +179,6 @@ public class MainStartTests
 		Assert.DoesNotContain("ui/SettingsMenu/NumDisplay", look);
 	}
 
-	[Fact]
-	public void ClosingTheSettingsMenuSavesThem()
-	{
-		OpenSettings();
-		Game.Do("tap ui/SettingsMenu/Language", "tap ui/SettingsMenu/SubtitlesBack", "tap ui/SettingsMenu/InterfaceBack",
-			"tap 615 380", "tap 665 310");
-		Assert.False(PlayerPrefs.HasKey("Volume"));
-		string look = Game.Do("tap ui/SettingsMenu/QuitGame", "wait 1", "look");
-		Assert.DoesNotContain("ui/SettingsMenu", look);
-		Assert.Contains("ui/mainMenu/MAIN/NewGame", look);
-		Assert.Equal(0.25f, PlayerPrefs.GetFloat("Volume"), 3);
-		Assert.Equal(0.75f, PlayerPrefs.GetFloat("MusicVolume"), 3);
-		Assert.Equal(0, PlayerPrefs.GetInt("Subtitles"));
-		Assert.Equal((int)UIInterfaceType.kiddy, PlayerPrefs.GetInt("Interface"));
-		Assert.Equal((int)Main.Lang.EN, PlayerPrefs.GetInt("Language"));
-	}
-
 	//------------------------------------------------------------------------
 	//  Music
 
@@ -306,7 +289,10 @@ public class MainStartTests
 		string data = Game.NewDataPath();
 		OpenSettings(false, data);
 		Game.Do("tap ui/SettingsMenu/Language", "tap ui/SettingsMenu/SubtitlesBack", "tap ui/SettingsMenu/InterfaceBack",
-			"tap 615 380", "tap 665 310", "tap ui/SettingsMenu/QuitGame", "wait 1");
+			"tap 615 380", "tap 665 310");
+		// saved when the menu closes, not before
+		Assert.False(PlayerPrefs.HasKey("Volume"));
+		Assert.Contains("ui/mainMenu/MAIN/NewGame", Game.Do("tap ui/SettingsMenu/QuitGame", "wait 1", "look"));
 
 		Game.Start(false, data);
 		Assert.Equal(Main.Lang.EN, Main.instance.SettingsGetLanguage());

@@ -114,15 +114,6 @@ public class ScenarioTests
 	}
 
 	[Fact]
-	public void WalkingThroughATransitionChangesLocation()
-	{
-		Location();
-		// Above petka, who stands at this transition's locator.
-		Game.Do("tap 1250 305", "wait 1");
-		Assert.Equal("Location02", Main.scene.GetLocationName());
-	}
-
-	[Fact]
 	public void APressOnTheWayToATransitionAbortsIt()
 	{
 		Location();
@@ -136,28 +127,6 @@ public class ScenarioTests
 		Assert.False(Main.scene.IsPlayScenario());
 		Assert.True(Main.ui.ShowCursor());
 		Assert.Equal("Location01", Main.scene.GetLocationName());
-	}
-
-	[Fact]
-	public void DialogOffersChoicesUntilExit()
-	{
-		Location();
-		Act("speak", "Things/SORTED/grandpa");
-		Game.Do("wait 6");
-		Dialog dialog = Main.ui.GetControl<Dialog>("dialog");
-		Assert.True(dialog.Visible);
-		// Lines stack up from the bottom of the screen: the first of three, the question.
-		Game.Do("tap 300 135", "wait 0.1");
-		Assert.False(dialog.Visible);
-		Assert.True(Labelled(Line("petka", "D_GRANDPA_Q1")));
-		Game.Do("wait 10");
-		Assert.True(dialog.Visible);
-		Assert.Contains("— " + Main.strings.GetString("D_GRANDPA_BYE".GetHashCode()), Host.labels);
-		Assert.DoesNotContain("— " + Main.strings.GetString("D_GRANDPA_Q1".GetHashCode()), Host.labels);
-		// Of two lines now the last: goodbye, and the dialog is over.
-		Game.Do("tap 300 45", "wait 6");
-		Assert.False(dialog.Visible);
-		Assert.False(Main.scene.IsPlayScenario());
 	}
 
 	[Fact]
@@ -191,15 +160,17 @@ public class ScenarioTests
 	}
 
 	[Fact]
-	public void CreditsHoldTheScriptWhileShown()
+	public void CreditsHoldTheScriptWhileShownAndAPressSkipsAScreen()
 	{
 		Location();
 		Run("credits\nhide key");
 		Credits credits = Main.ui.GetControl<Credits>("Credits");
-		Assert.True(credits.Visible);
-		Game.Do("wait 2");
+		Game.Do("wait 0.5");
+		Assert.True(credits.GetControl("screen1").Visible);
+		Game.Do("tap 640 360", "wait 0.1");
+		Assert.False(credits.GetControl("screen1").Visible);
+		Assert.True(credits.GetControl("screen2").Visible);
 		Assert.True(Thing("key").activeSelf);
-		Main.ui.SkipCredits();
 		Game.Do("wait 60");
 		Assert.False(credits.Visible);
 		Assert.False(Thing("key").activeSelf);
@@ -243,15 +214,13 @@ public class ScenarioTests
 	}
 
 	[Fact]
-	public void ShowHideAndVariables()
+	public void ShowAndHide()
 	{
 		Location();
-		Run("hide door\nset MAPPALMA");
+		Run("hide door");
 		Assert.False(Thing("door").activeSelf);
-		Assert.True(Main.instance.VariablesFind("MAPPALMA".GetHashCode()));
-		Run("show door\nreset MAPPALMA");
+		Run("show door");
 		Assert.True(Thing("door").activeSelf);
-		Assert.False(Main.instance.VariablesFind("MAPPALMA".GetHashCode()));
 	}
 
 	[Fact]
@@ -266,15 +235,6 @@ public class ScenarioTests
 		Run("camera on");
 		Game.Do("wait 3");
 		Assert.True(Camera.main.transform.position.x < 3);
-	}
-
-	[Fact]
-	public void AchievementAndF2P()
-	{
-		Location();
-		Run("achievement ACH_BOTTLE 50\nf2p");
-		Assert.NotNull(Object.FindObjectOfType<AchievementPanel>());
-		Assert.True(Main.ui.GetControl<F2PWindow2>("F2PWindow2").Visible);
 	}
 
 	[Fact]

@@ -149,7 +149,7 @@ public class SceneTests
 		Assert.Equal(3, DialogLines().Count);
 		Choose(0);
 		Game.Do("wait 0.3");
-		Assert.True(Shows("D_GRANDPA_A1") || Shows("D_GRANDPA_Q1"));
+		Assert.True(Shows("D_GRANDPA_Q1"));
 		Game.Do("wait 10");
 		// Q1 removed itself; the rest are offered again
 		Assert.Equal(new[] { "D_GRANDPA_Q2", "D_GRANDPA_BYE" }.Select(k => "— " + Main.strings.GetString(k.GetHashCode())), DialogLines().Select(l => l.text));
