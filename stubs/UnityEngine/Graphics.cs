@@ -98,8 +98,6 @@ namespace UnityEngine
 		}
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		internal override IEnumerable<Vector3> WorldPoints()
 		{
 			if (sprite == null)
@@ -116,8 +114,6 @@ namespace UnityEngine
 			var s = (SpriteRenderer)src;
 			sprite = s.sprite;
 			color = s.color;
-			flipX = s.flipX;
-			flipY = s.flipY;
 		}
 	}
 
