@@ -21,23 +21,10 @@ namespace UnityEngine
 	// Sizes are a plain estimate: a character is half the font size wide, a line 1.2 times the font size high.
 	public class GUIStyle
 	{
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other)
-		{
-			name = other.name;
-			alignment = other.alignment;
-			font = other.font;
-			fontSize = other.fontSize;
-			fontStyle = other.fontStyle;
-			wordWrap = other.wordWrap;
-			normal.textColor = other.normal.textColor;
-			normal.background = other.normal.background;
-		}
 		public string name { get; set; } = "";
 		public TextAnchor alignment { get; set; }
 		public Font font { get; set; }
 		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public bool wordWrap { get; set; }
 		public GUIStyleState normal { get; } = new GUIStyleState();
 		float Size { get { return fontSize > 0 ? fontSize : 13; } }

@@ -265,7 +265,6 @@ namespace UnityEngine
 		public float characterSize { get; set; } = 1;
 		public Font font { get; set; }
 		public FontStyle fontStyle { get; set; }
-		public TextAnchor anchor { get; set; }
 		internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
 		{
 			var s = (TextMesh)src;
@@ -275,7 +274,6 @@ namespace UnityEngine
 			characterSize = s.characterSize;
 			font = s.font;
 			fontStyle = s.fontStyle;
-			anchor = s.anchor;
 		}
 	}
 
