@@ -16,8 +16,7 @@ public class Console : UIControl
 		string ccounted = GetControl<UITextButton>("TextConsole").text;
 		switch(reciever.name)
 		{
-			// Enter returns before the text is written, so it adds nothing.
-			case "Enter": counted = "\n"; return(true);
+			case "Enter": counted = "\n"; break;
 			case "Execute":
 				// On failure the whole typed text is replaced by "Error" and nothing is appended.
 				if(false == Main.scenario.Load(ccounted))

@@ -643,6 +643,7 @@ public class Main : MonoBehaviour
         {
             states.inventory.Remove(item.name);
         }
+        ui.UpdateCase();
         ui.ValidateAction(itemId);
     }
 

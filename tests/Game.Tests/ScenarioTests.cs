@@ -108,9 +108,13 @@ public class ScenarioTests
 		// In the hand: the cursor is the item.
 		Run("select iKEY");
 		Assert.Equal("Custom", Main.ui.cursorName);
+		// Dropped while the Case is open: the Case no longer shows it.
+		Game.Do("press Case", "wait 1");
+		Assert.True(Commands.Find("ui/Case/Item1").activeInHierarchy);
 		Run("drop iKEY");
 		Assert.Null(Main.instance.InventoryFind("iKEY".GetHashCode()));
 		Assert.NotEqual("Custom", Main.ui.cursorName);
+		Assert.False(Commands.Find("ui/Case/Item1").activeInHierarchy);
 	}
 
 	[Fact]
@@ -243,13 +247,18 @@ public class ScenarioTests
 		Location();
 		Game.Do("press Case", "wait 0.5", "tap ui/Case/HideConsole", "wait 0.5");
 		UITextButton text = Main.ui.GetControl<UITextButton>("Console/TextConsole");
-		foreach (string key in new string[] { "h", "i", "d", "e", "Space", "k", "e", "y" })
+		// Two lines: Enter starts the second.
+		foreach (string key in new string[] { "h", "i", "d", "e", "Space", "k", "e", "y", "Enter", "t", "a", "k", "e", "Space", "i", "CapsText", "k", "e", "y", "CapsText" })
 			Game.Do("tap ui/Console/" + key);
+		Assert.Equal("hide key\ntake iKEY", text.text);
 		Game.Do("tap ui/Console/Execute", "wait 0.2");
 		Assert.False(Thing("key").activeSelf);
+		Assert.NotNull(Main.instance.InventoryFind("iKEY".GetHashCode()));
 
 		Game.Do("press Case", "wait 0.5", "tap ui/Case/HideConsole", "wait 0.5");
-		foreach (string key in new string[] { "BackSpace", "BackSpace", "BackSpace", "BackSpace", "BackSpace", "BackSpace", "BackSpace", "BackSpace", "h", "u", "p", "Space", "d", "o", "o", "r" })
+		foreach (char c in text.text)
+			Game.Do("tap ui/Console/BackSpace");
+		foreach (string key in new string[] { "h", "u", "p", "Space", "d", "o", "o", "r" })
 			Game.Do("tap ui/Console/" + key);
 		Game.Do("tap ui/Console/Execute", "wait 0.2");
 		Assert.Equal("Error", text.text);
