@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml.Serialization;
 using UnityEngine;
 using Assets.Project.Scripts.Base.Scene.Delineation;
+using Assets.Project.Scripts.Base.Scene.Dialog;
 
 /// <summary>
 /// The game itself: lives on the "Main" object of the start scene (with Strings, Subtitles, Speak
@@ -18,8 +19,8 @@ public class Main : MonoBehaviour
     }
 
     /// <summary>
-    /// Everything about the game in progress. Per location: the Scene.Export list of that location,
-    /// stored when the location is left or the game is saved.
+    /// Everything about the game in progress. Per location: the Scene.Export list of that location and
+    /// its dialogs, stored when the location is left or the game is saved.
     /// </summary>
     public class States
     {
@@ -36,6 +37,7 @@ public class Main : MonoBehaviour
     {
         public string name;
         public List<int> objects;
+        public List<DialogItem> dialogs;
     }
 
     public static Main instance;
@@ -488,6 +490,10 @@ public class Main : MonoBehaviour
         if (null != stored)
         {
             scene.Import(stored.objects);
+            if (null != stored.dialogs)
+            {
+                scene.Dialogs().DialogItems = stored.dialogs;
+            }
         }
     }
 
@@ -506,6 +512,7 @@ public class Main : MonoBehaviour
         }
         stored.objects = new List<int>();
         scene.Export(ref stored.objects);
+        stored.dialogs = scene.Dialogs().DialogItems;
         states.controller = scene.GetActiveControllerName();
         return true;
     }

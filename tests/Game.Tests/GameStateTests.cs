@@ -36,6 +36,17 @@ public class GameStateTests
 		Game.Do("rtap 640 600", "wait 0.5", "tap ui/Star/move", "wait 0.3", "tap 1260 300", "wait 12");
 	}
 
+	/// <summary>Classic: speak to grandpa, ask "where are we" (it removes itself), then "bye".</summary>
+	static void AskGrandpaWhereWeAre()
+	{
+		Game.Do("rtap 640 360", "wait 0.5", "tap ui/Star/speak", "wait 0.5", "tap Things/SORTED/grandpa", "wait 8", "tap 640 120", "wait 10", "tap 640 60", "wait 6");
+	}
+
+	static void AssertGrandpaOffersNoMoreWhereWeAre()
+	{
+		Assert.Equal(new[] { "D_GRANDPA_Q2".GetHashCode(), "D_GRANDPA_BYE".GetHashCode() }, Main.scene.Dialogs().GetItemsDialog("D_GRANDPA".GetHashCode()));
+	}
+
 	/// <summary>The Case opened and closed (the screenshot is taken), then settings, Save game, the slot.</summary>
 	static void Save(int slot)
 	{
@@ -312,6 +323,7 @@ public class GameStateTests
 		Game.NewGame();
 		Game.Do("wait 8");
 		TakeKey();
+		AskGrandpaWhereWeAre();
 		GoToLocation02();
 		Console("set MAPVZRIV");
 		Save(4);
@@ -328,6 +340,7 @@ public class GameStateTests
 		Game.Do("wait 8", "tap 60 300", "wait 8");
 		Assert.Equal("Location01", Main.scene.GetLocationName());
 		Assert.DoesNotContain("Things/key", Look());
+		AssertGrandpaOffersNoMoreWhereWeAre();
 	}
 
 	[Fact]
@@ -351,11 +364,13 @@ public class GameStateTests
 		Game.NewGame();
 		Game.Do("wait 8");
 		TakeKey();
+		AskGrandpaWhereWeAre();
 		GoToLocation02();
 		string seen = Game.Do("tap 60 300", "wait 0.5", "look", "wait 1", "look", "wait 2", "look");
 		Assert.Equal("Location01", Main.scene.GetLocationName());
 		Assert.DoesNotContain("Things/key", Look());
 		Assert.DoesNotContain("Ну вот мы и в деревне", seen);
 		Assert.Contains("grandpa/model (140,330)", Look());
+		AssertGrandpaOffersNoMoreWhereWeAre();
 	}
 }
