@@ -71,9 +71,9 @@ public class SceneTests
 		Game.Start();
 		Game.NewGame();
 		Assert.Equal("Location01", Location.GetLocationName());
-		// The location's own entries, the shared ones, toVasly as toVich, the characters' defaults
+		// The location's own entries, the shared ones, the characters' defaults
 		Assert.Equal("speak petka DOOR_WATCH", Thing<SceneObject>("door").actions.GetScenarioString(Action.toWatch, false));
-		Assert.Equal("speak vasly VASLY_NO", Thing<SceneObject>("SORTED/vasly").actions.GetScenarioString(Action.toVich, false));
+		Assert.Equal("speak vasly VASLY_NO", Thing<SceneObject>("SORTED/vasly").actions.GetScenarioString(Action.defaultScenarios, false));
 		Assert.Equal("speak petka PETKA_USE_1", Thing<ControllerObject>("SORTED/petka").defaultActions.GetScenarioString(Action.toUse, false));
 		Assert.Equal("D_GRANDPA", Location.Dialogs().DialogItems.Single().NameDialog);
 		Assert.Equal("speak vasly L01_END", Main.instance.storedEndScenario);
@@ -127,7 +127,7 @@ public class SceneTests
 		for (int i = 0; Commands.Find("ui/Circle/item" + i) != null; i++)
 			if (Commands.Find("ui/Circle/item" + i).activeSelf)
 				icons.Add(Commands.Find("ui/Circle/item" + i + "/icon").GetComponent<SpriteRenderer>().sprite.name);
-		Assert.Equal(new[] { "cursorEyes_0", "cursorHand1_0" }, icons);
+		Assert.Equal(new[] { "cursorEyes_0", "cursorHand1_0", "cursorChip_0" }, icons);
 		// use: the first variant, then the next, which stays
 		foreach (string said in new[] { "DOOR_USE_1", "DOOR_USE_2", "DOOR_USE_2" })
 		{
@@ -137,6 +137,9 @@ public class SceneTests
 			Assert.True(Shows(said), said);
 			Game.Do("wait 5");
 		}
+		// vasly: the door's reaction to him, he opens it
+		Game.Do("tap Things/door", "wait 1", "tap ui/Circle/item2/icon", "wait 8");
+		Assert.Contains("Things/door (890,400) sprite dooropen", Game.Do("look"));
 	}
 
 	[Fact]
@@ -236,6 +239,12 @@ public class SceneTests
 			Assert.True(Shows(step[2]), step[2]);
 			Game.Do("wait 5");
 		}
+		// Classic, the Chipper on: the door's reaction to vasly, then vasly's own fallback for grandpa
+		Game.Do("press Case", "wait 1", "tap ui/Case/Chipper", "wait 0.5", "press Case", "wait 1", "tap Things/door", "wait 8");
+		Assert.Contains("Things/door (890,400) sprite dooropen", Game.Do("look"));
+		Game.Do("tap Things/SORTED/grandpa", "wait 0.5");
+		Assert.True(Shows("VASLY_NO"));
+		Game.Do("wait 4", "press Case", "wait 1", "tap ui/Case/Chipper", "wait 0.5", "press Case", "wait 1");
 		Assert.False(Location.ExecuteScenario(Action.toWalk, "bench"));
 		// Walking to a transition is generated: the next location, entered at the way back
 		Assert.True(Location.ExecuteScenario(Action.toWalk, "TRANSITION_02"));
