@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -45,5 +47,20 @@ static class Game
 		Do("wait 5", "tap ui/mainMenu/MAIN/NewGame", "wait 1",
 			easy ? "tap ui/mainMenu/controlMenu/Easy" : "tap ui/mainMenu/controlMenu/Classic",
 			"wait 1", "tap ui/videoPanel/Skip", "wait 0.5", "tap ui/videoPanel/Skip", "wait 3");
+	}
+
+	public static List<Dialog.Line> DialogLines()
+	{
+		var dialog = Main.ui.GetObject<Dialog>("dialog");
+		if (!dialog.Visible)
+			return new List<Dialog.Line>();
+		return (List<Dialog.Line>)typeof(Dialog).GetField("lines", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+	}
+
+	/// <summary>A tap on the line-th choice of the open dialog.</summary>
+	public static void Choose(int line)
+	{
+		float top = DialogLines()[line].top;
+		Do("tap 640 " + (Screen.height - top - 2));
 	}
 }

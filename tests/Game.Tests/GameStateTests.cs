@@ -39,7 +39,11 @@ public class GameStateTests
 	/// <summary>Classic: speak to grandpa, ask "where are we" (it removes itself), then "bye".</summary>
 	static void AskGrandpaWhereWeAre()
 	{
-		Game.Do("rtap 640 360", "wait 0.5", "tap ui/Star/speak", "wait 0.5", "tap Things/SORTED/grandpa", "wait 8", "tap 640 120", "wait 10", "tap 640 60", "wait 6");
+		Game.Do("rtap 640 360", "wait 0.5", "tap ui/Star/speak", "wait 0.5", "tap Things/SORTED/grandpa", "wait 8");
+		Game.Choose(0);
+		Game.Do("wait 10");
+		Game.Choose(1);
+		Game.Do("wait 6");
 	}
 
 	static void AssertGrandpaOffersNoMoreWhereWeAre()

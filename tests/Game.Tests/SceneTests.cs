@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Assets.Project.Scripts.Base.Scene.Delineation;
 using Assets.Project.Scripts.Base.Scene.Dialog;
 using UnityEngine;
@@ -40,21 +39,6 @@ public class SceneTests
 	static void Act(string action, string thing)
 	{
 		Game.Do("rtap 640 360", "wait 0.5", "tap ui/Star/" + action, "wait 0.5", "tap Things/" + thing);
-	}
-
-	static List<Dialog.Line> DialogLines()
-	{
-		var dialog = Main.ui.GetObject<Dialog>("dialog");
-		if (!dialog.Visible)
-			return new List<Dialog.Line>();
-		return (List<Dialog.Line>)typeof(Dialog).GetField("lines", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
-	}
-
-	/// <summary>A tap on the line-th choice of the open dialog.</summary>
-	static void Choose(int line)
-	{
-		float top = DialogLines()[line].top;
-		Game.Do("tap 640 " + (Screen.height - top - 2));
 	}
 
 	static void AssertAt(Vector2 expected, Component thing)
@@ -149,14 +133,14 @@ public class SceneTests
 		Act("speak", "SORTED/grandpa");
 		Game.Do("wait 8");
 		Assert.True(Location.Dialogs().IsPlay());
-		Assert.Equal(3, DialogLines().Count);
-		Choose(0);
+		Assert.Equal(3, Game.DialogLines().Count);
+		Game.Choose(0);
 		Game.Do("wait 0.3");
 		Assert.True(Shows("D_GRANDPA_Q1"));
 		Game.Do("wait 10");
 		// Q1 removed itself; the rest are offered again
-		Assert.Equal(new[] { "D_GRANDPA_Q2", "D_GRANDPA_BYE" }.Select(k => "— " + Main.strings.GetString(k.GetHashCode())), DialogLines().Select(l => l.text));
-		Choose(1);
+		Assert.Equal(new[] { "D_GRANDPA_Q2", "D_GRANDPA_BYE" }.Select(k => "— " + Main.strings.GetString(k.GetHashCode())), Game.DialogLines().Select(l => l.text));
+		Game.Choose(1);
 		Game.Do("wait 6");
 		Assert.False(Location.Dialogs().IsPlay());
 		Assert.False(Main.ui.GetObject<Dialog>("dialog").Visible);
@@ -292,16 +276,16 @@ public class SceneTests
 		InLocation01();
 		Act("speak", "SORTED/grandpa");
 		Game.Do("wait 8");
-		Choose(1);                                  // Q2 -> node "door"
+		Game.Choose(1);                             // Q2 -> node "door"
 		Game.Do("wait 8");
-		Assert.Equal(2, DialogLines().Count);
+		Assert.Equal(2, Game.DialogLines().Count);
 		Assert.True(Shows("D_GRANDPA_Q3"));
-		Choose(0);                                  // Q3 removes itself, back to "root"
+		Game.Choose(0);                             // Q3 removes itself, back to "root"
 		Game.Do("wait 8");
-		Assert.Equal(3, DialogLines().Count);
-		Choose(1);                                  // Q2 again: only "back" is left there
+		Assert.Equal(3, Game.DialogLines().Count);
+		Game.Choose(1);                             // Q2 again: only "back" is left there
 		Game.Do("wait 8");
-		Assert.Single(DialogLines());
+		Assert.Single(Game.DialogLines());
 		Assert.True(Shows("D_GRANDPA_BACK"));
 	}
 
