@@ -104,15 +104,17 @@ public class AchievementPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Searches the whole scene by name, not just this panel's children; returns the default when
-    /// no object has that name.
+    /// Searches this panel and its children by name, so panels shown at once keep to their own
+    /// objects; returns the default when none has that name.
     /// </summary>
-    public static T GetObjectByName<T>(string name)
+    public T GetObjectByName<T>(string name)
     {
-        GameObject findObject = GameObject.Find(name);
-        if (null != findObject)
+        foreach (Transform findObject in GetComponentsInChildren<Transform>())
         {
-            return findObject.GetComponent<T>();
+            if (name == findObject.name)
+            {
+                return findObject.GetComponent<T>();
+            }
         }
         return default(T);
     }

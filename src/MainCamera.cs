@@ -12,6 +12,7 @@ public class MainCamera : MonoBehaviour
 		{
 				// Unlike SetFloatingToggle, this snaps the camera to the origin at once.
 				pos = new Vector3 (0, 0, transform.position.z);
+				posTo = pos;
 				transform.position = pos;
 				Floating = floating;
 		}

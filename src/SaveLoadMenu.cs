@@ -12,6 +12,9 @@ public class SaveLoadMenu : UIControl
     // Файл, который требуется загрузить
     private int slotToLoad;
 
+    // Скриншоты, показанные в слотах
+    private Sprite[] shots = new Sprite[6];
+
     public override void Show(bool show, bool attenuate = true)
     {
         base.Show(show, attenuate);
@@ -22,6 +25,13 @@ public class SaveLoadMenu : UIControl
             {
                 // Читаем скриншот для этого файла
                 Texture2D sshot = null;
+
+                // The screenshot shown before is released before the slot is read again.
+                if (null != shots[i])
+                {
+                    Destroy(shots[i].texture);
+                    Destroy(shots[i]);
+                }
 
                 // Each slot's screenshot is read from persistentDataPath as shot0.png to
                 // shot5.png.
@@ -36,6 +46,7 @@ public class SaveLoadMenu : UIControl
 
                     if (!sshot.LoadImage(bytes))
                     {
+                        Destroy(sshot);
                         sshot = null;
                     }
                 }
@@ -46,7 +57,7 @@ public class SaveLoadMenu : UIControl
                     float sx = 340.0f / sshot.width;
                     float sy = 190.0f / sshot.height;
 
-                    GetControl("SSlot" + i).GetComponent<SpriteRenderer>().sprite = Sprite.Create(
+                    GetControl("SSlot" + i).GetComponent<SpriteRenderer>().sprite = shots[i] = Sprite.Create(
                         sshot, 
                         new Rect(0, 0, sshot.width, sshot.height), 
                         new Vector2(0.5f, 0.5f));
@@ -54,6 +65,7 @@ public class SaveLoadMenu : UIControl
                 }
                 else
                 {
+                    shots[i] = null;
                     GetControl("SSlot" + i).GetComponent<SpriteRenderer>().sprite = null;
                 }
 

@@ -26,6 +26,7 @@ public class Scene : MonoBehaviour, SceneInterface, Assets.Project.Scripts.Base.
     private const float offset = 1.0f;
 
     private MeshRenderer renderer;
+    private Material shapeMaterial;
     private MeshFilter filter;
 
     [HideInInspector]
@@ -61,6 +62,7 @@ public class Scene : MonoBehaviour, SceneInterface, Assets.Project.Scripts.Base.
     {
         if (filter != null)
         {
+            Destroy(filter.mesh);
             filter.mesh = null;
         }
         filter = null;
@@ -189,6 +191,8 @@ public class Scene : MonoBehaviour, SceneInterface, Assets.Project.Scripts.Base.
             }
             count++;
         }
+        // Only the shapes that got a path are drawn.
+        Array.Resize(ref shapes, count);
 
         //---
         int vCount = 0;
@@ -286,9 +290,13 @@ public class Scene : MonoBehaviour, SceneInterface, Assets.Project.Scripts.Base.
             renderer.sortingOrder = (int)(Mathf.Floor(-sceneObject.transform.position.z * 100.0f + 0.5f)) * 2;
             renderer.sortingLayerName = "things";
         }
-        // Every call creates a new material with the given texture.
-        renderer.material = new Material(Shader.Find("Sprites/Default"));
-        renderer.material.mainTexture = texture;
+        // The material is created on the first call and given the texture on each.
+        if (shapeMaterial == null)
+        {
+            shapeMaterial = new Material(Shader.Find("Sprites/Default"));
+        }
+        renderer.sharedMaterial = shapeMaterial;
+        shapeMaterial.mainTexture = texture;
         //---
         filter.mesh.vertices = vertices;
         filter.mesh.uv = uvs;
@@ -396,15 +404,27 @@ public class Scene : MonoBehaviour, SceneInterface, Assets.Project.Scripts.Base.
 
     public void Turn(int objectId, int direction)
     {
-        FindController(objectId).Direction(direction);
+        ControllerObject coe = FindController(objectId);
+        if (coe != null)
+        {
+            coe.Direction(direction);
+        }
     }
     public void SpeakBegin(int objectId)
     {
-        FindController(objectId).Speak();
+        ControllerObject coe = FindController(objectId);
+        if (coe != null)
+        {
+            coe.Speak();
+        }
     }
     public void SpeakEnd(int objectId)
     {
-        FindController(objectId).SpeakStop();
+        ControllerObject coe = FindController(objectId);
+        if (coe != null)
+        {
+            coe.SpeakStop();
+        }
     }
 
     public Status GetStatus()

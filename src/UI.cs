@@ -17,6 +17,7 @@ public class UI : UIControl, UIInterface
     private bool showCursor;
 
     private UnityEngine.Vector2 joystickOffset;
+    private int joystickFrame = -1;
 
     private bool mouse0IsDown = false;
 
@@ -141,13 +142,14 @@ public class UI : UIControl, UIInterface
 
     /// <summary>
     /// Called every frame from Update and again from ShowCursor in OnGUI. On desktop it moves the
-    /// joystick offset, picks the cursor for this frame and, when the cursor changes, refreshes the
-    /// start button sprites.
+    /// joystick offset once a frame, picks the cursor for this frame and, when the cursor changes,
+    /// refreshes the start button sprites.
     /// </summary>
     private void UpdateCursor()
     {
-        if (!Main.isMobile)
+        if (!Main.isMobile && joystickFrame != UnityEngine.Time.frameCount)
         {
+            joystickFrame = UnityEngine.Time.frameCount;
             // Axis values under 0.01 in magnitude are treated as zero, so stick drift does not
             // creep the cursor.
             float horizontalAxis = UnityEngine.Input.GetAxis("Horizontal");

@@ -40,6 +40,7 @@ public class VideoSceneObject : BaseAnimatedSceneObject
 	int[] vertIndices = null;
 	Mesh mesh = null;
 	MeshRenderer renderer = null;
+	Material material = null;
 	MeshFilter filter = null;
 
 	public string sortingLayerName = "front";
@@ -181,9 +182,13 @@ public class VideoSceneObject : BaseAnimatedSceneObject
 		mesh.uv = vertUvs;
 		mesh.triangles = vertIndices;
 
-		// A new material is created on each validation and is given the clip's atlas texture.
-		renderer.material = new Material(Shader.Find("Sprites/Default"));
-		renderer.material.mainTexture = _currentAnimation.videoTexture;
+		// The material is created on the first validation and given the clip's atlas texture on each.
+		if (null == material)
+		{
+			material = new Material(Shader.Find("Sprites/Default"));
+		}
+		renderer.sharedMaterial = material;
+		material.mainTexture = _currentAnimation.videoTexture;
 
 		base.ValidateAnimation();
 	}

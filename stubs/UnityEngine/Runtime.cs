@@ -11,6 +11,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get { return (float)Engine.now; } }
+		public static int frameCount { get { return Engine.frame; } }
 		public static float deltaTime { get { return Engine.deltaTime; } }
 		public static float smoothDeltaTime { get { return Engine.deltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;

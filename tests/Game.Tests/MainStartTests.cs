@@ -260,12 +260,22 @@ public class MainStartTests
 		Game.Start();
 		Game.NewGame();
 		Game.Do("wait 20");
-		Assert.True(Main.scenario.Load("achievement ACH_BOTTLE 50"));
+		// Two panels at once: each one fills in and animates its own parts
+		Assert.True(Main.scenario.Load("achievement ACH_BOTTLE 50\nachievement ACH_CHEST 100"));
 		Game.Do("wait 3.5");
-		Assert.Equal("Запасливый", GameObject.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
-		Assert.Equal("50%", GameObject.Find("percent").GetComponent<UnityEngine.UI.Text>().text);
-		Assert.InRange(Image("circle").fillAmount, 0.5f, 0.52f);
-		Assert.Equal(0f, Image("cup").color.a);
+		var panels = Object.FindObjectsOfType<AchievementPanel>();
+		Assert.Equal(new[] { "Запасливый", "Кладоискатель" }, panels.Select(p => Part<UnityEngine.UI.Text>(p, "Text").text).OrderBy(t => t));
+		var bottle = panels.Single(p => "Запасливый" == Part<UnityEngine.UI.Text>(p, "Text").text);
+		Assert.Equal("50%", Part<UnityEngine.UI.Text>(bottle, "percent").text);
+		Assert.InRange(Part<UnityEngine.UI.Image>(bottle, "circle").fillAmount, 0.5f, 0.52f);
+		Assert.Equal(0f, Part<UnityEngine.UI.Image>(bottle, "cup").color.a);
+		Game.Do("wait 12");
+		Assert.Empty(Object.FindObjectsOfType<AchievementPanel>());
+	}
+
+	static T Part<T>(AchievementPanel panel, string name) where T : Component
+	{
+		return panel.GetComponentsInChildren<T>().Single(c => name == c.name);
 	}
 
 	//------------------------------------------------------------------------

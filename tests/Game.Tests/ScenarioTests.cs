@@ -317,6 +317,12 @@ public class ScenarioTests
 		Game.Do("wait 0.5");
 		Assert.False(Main.scenario.IsRunning());
 		Assert.True(Thing("key").activeSelf);
+		// An object that is no controller is not turned and does not move its mouth: the script goes on
+		Run("turn barrel 1\nspeak barrel KEY_WATCH\nhide key");
+		Assert.True(Labelled(Line("barrel", "KEY_WATCH")));
+		Assert.True(Thing("key").activeSelf);
+		Game.Do("wait 5");
+		Assert.False(Thing("key").activeSelf);
 	}
 
 	[Fact]

@@ -94,7 +94,9 @@ public class SceneTests
 		Game.Do("move Things/door", "wait 0.1");
 		Assert.True(Shows("door"));
 		Assert.Same(Main.ui.highlightMaterial, door.sharedMaterial);
-		// A transition is outlined from its collider (where petka does not stand before it)
+		// A transition is outlined from its collider (where petka does not stand before it); a
+		// collider path with no points adds no loop
+		Thing<PolygonCollider2D>("TRANSITION_02").pathCount = 2;
 		Game.Do("move 1270 300", "wait 0.1");
 		Assert.True(Shows("TRANSITION_02"));
 		Assert.Same(Main.ui.defaultMaterial, door.sharedMaterial);
