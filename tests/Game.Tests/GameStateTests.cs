@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: the game in progress (new game, locations, map, inventory, variables, save, load,
+/// The game in progress (new game, locations, map, inventory, variables, save, load,
 /// continue, F2P), played through the example's scenes and input lines.
 /// </summary>
 public class GameStateTests

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Main, part 1 (issue 5): start, clock and pause, the settings menu, music, sign-in,
+/// Main: start, clock and pause, the settings menu, music, sign-in,
 /// achievements, quit; then the rules they rest on.
 /// </summary>
 public class MainStartTests

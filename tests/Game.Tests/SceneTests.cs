@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using Action = Assets.Project.Scripts.Base.Scenario.Action;
 
-/// <summary>Issue 3: the locations, their objects, actions, data and dialogs, and the ui's lookups.</summary>
+/// <summary>The locations, their objects, actions, data and dialogs, and the ui's lookups.</summary>
 public class SceneTests
 {
 	//------------------------------------------------------------------------
