@@ -222,7 +222,7 @@ public class ControllerObject : SceneObject
 		AnimationBase[] walks = { AnimationBase.W_E, AnimationBase.W_NE, AnimationBase.W_N, AnimationBase.W_NW, AnimationBase.W_W, AnimationBase.W_SW, AnimationBase.W_S, AnimationBase.W_SE };
 		float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 		int sector = (int)Mathf.Floor(angle / 45.0f + 0.5f);
-		return walks[(sector + 8) % 8];
+		return walks[(sector + walks.Length) % walks.Length];
 	}
 
 	private static AnimationBase Face(AnimationBase direction)
