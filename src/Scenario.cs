@@ -207,98 +207,98 @@ public class Scenario : ScenarioInterface
         }
     }
 
-    private void Execute(string[] w)
+    private void Execute(string[] words)
     {
         SceneObject[] objects;
-        switch (w[0])
+        switch (words[0])
         {
         case "abortOnClick":
             abortOnClick = true;
             break;
         case "move":
-            Main.scene.SetMove(ToId(w[1]), ToId(w[2]));
+            Main.scene.SetMove(ToId(words[1]), ToId(words[2]));
             break;
         case "waitMove":
-            WaitFor(Main.scene.SetMove(ToId(w[1]), ToId(w[2])));
+            WaitFor(Main.scene.SetMove(ToId(words[1]), ToId(words[2])));
             break;
         case "stop":
-            Main.scene.Stop(ToId(w[1]));
+            Main.scene.Stop(ToId(words[1]));
             break;
         case "turn":
-            Main.scene.Turn(ToId(w[1]), ToId(w[2]));
+            Main.scene.Turn(ToId(words[1]), ToId(words[2]));
             break;
         case "setPos":
-            Main.scene.SetPos(ToId(w[1]), ToFloat(w[2]), ToFloat(w[3]));
+            Main.scene.SetPos(ToId(words[1]), ToFloat(words[2]), ToFloat(words[3]));
             break;
         case "jump":
-            Main.scene.Jump(ToId(w[1]), ToId(w[2]));
+            Main.scene.Jump(ToId(words[1]), ToId(words[2]));
             break;
         case "anim":
-            Main.scene.BaseAction(ToId(w[1]), ToId(w[2]));
+            Main.scene.BaseAction(ToId(words[1]), ToId(words[2]));
             break;
         case "play":
-            playObjects = Main.scene.FindSceneObjects(ToId(w[1])) ?? new SceneObject[0];
+            playObjects = Main.scene.FindSceneObjects(ToId(words[1])) ?? new SceneObject[0];
             foreach (SceneObject so in playObjects)
             {
-                so.PlayAnimation(ToId(w[2]));
+                so.PlayAnimation(ToId(words[2]));
             }
             wait = Wait.animation;
             break;
         case "speak":
             // субтитры раньше голоса: без звукового файла Speak берёт длительность из длины субтитров
-            Main.scene.SpeakBegin(ToId(w[1]));
-            Main.subtitles.Set(ToId(w[1]), ToId(w[2]));
-            WaitFor(Main.speak.Set(ToId(w[1]), ToId(w[2])));
+            Main.scene.SpeakBegin(ToId(words[1]));
+            Main.subtitles.Set(ToId(words[1]), ToId(words[2]));
+            WaitFor(Main.speak.Set(ToId(words[1]), ToId(words[2])));
             break;
         case "sound":
-            WaitFor(Main.audio.Set(ToId(w[1])));
+            WaitFor(Main.audio.Set(ToId(words[1])));
             break;
         case "wait":
-            WaitFor(ToFloat(w[1]));
+            WaitFor(ToFloat(words[1]));
             break;
         case "quake":
-            Main.scene.SetQuake(ToId(w[1]));
+            Main.scene.SetQuake(ToId(words[1]));
             break;
         case "dialog":
-            Main.scene.RunDialog(ToId(w[1]));
+            Main.scene.RunDialog(ToId(words[1]));
             break;
         case "show":
         case "hide":
-            objects = Main.scene.FindSceneObjects(ToId(w[1]));
+            objects = Main.scene.FindSceneObjects(ToId(words[1]));
             if (objects != null)
             {
                 foreach (SceneObject so in objects)
                 {
-                    so.gameObject.SetActive("show" == w[0]);
+                    so.gameObject.SetActive("show" == words[0]);
                 }
             }
             Main.ui.ValidateAction(0);
             break;
         case "take":
-            Main.instance.InventoryAdd(ToId(w[1]));
+            Main.instance.InventoryAdd(ToId(words[1]));
             break;
         case "drop":
-            Main.instance.InventoryRemove(ToId(w[1]));
+            Main.instance.InventoryRemove(ToId(words[1]));
             break;
         case "select":
-            Main.ui.SelectItem(ToId(w[1]));
+            Main.ui.SelectItem(ToId(words[1]));
             break;
         case "set":
         case "reset":
-            Main.instance.VariablesSet(ToId(w[1]), "set" == w[0]);
+            Main.instance.VariablesSet(ToId(words[1]), "set" == words[0]);
             break;
         case "controller":
-            Main.scene.SetActiveControllerName(w[1]);
+            Main.scene.SetActiveControllerName(words[1]);
             Main.scene.SetupActiveController();
             break;
         case "info":
-            Main.ui.ShowInfo(ToId(w[1]));
+            Main.ui.ShowInfo(ToId(words[1]));
             break;
         case "showAnim":
-            WaitFor(Main.ui.ShowAnim(ToId(w[1])));
+            WaitFor(Main.ui.ShowAnim(ToId(words[1])));
             break;
         case "fader":
-            Main.ui.SetFader(ToId(w[1]), null);
+            Main.ui.SetFader(ToId(words[1]), null);
             wait = Wait.fader;
             break;
         case "removeFader":
@@ -309,13 +309,13 @@ public class Scenario : ScenarioInterface
             wait = Wait.credits;
             break;
         case "camera":
-            Camera.main.GetComponent<MainCamera>().SetFloatingToggle("on" == w[1]);
+            Camera.main.GetComponent<MainCamera>().SetFloatingToggle("on" == words[1]);
             break;
         case "cameraTo":
-            Camera.main.GetComponent<MainCamera>().SetFloatingTo(Main.scene.FindSceneObject(ToId(w[1])).transform.position);
+            Camera.main.GetComponent<MainCamera>().SetFloatingTo(Main.scene.FindSceneObject(ToId(words[1])).transform.position);
             break;
         case "achievement":
-            Main.instance.Achievement(w[1], ToFloat(w[2]));
+            Main.instance.Achievement(words[1], ToFloat(words[2]));
             break;
         case "f2p":
             Main.ui.ShowF2PWindow2();
@@ -323,7 +323,7 @@ public class Scenario : ScenarioInterface
         case "saveAndLoadScene":
             // сценарий заканчивается до загрузки: новая локация запускает свой
             End();
-            Main.instance.StartCoroutine(Main.instance.LoadLocation(w[1]));
+            Main.instance.StartCoroutine(Main.instance.LoadLocation(words[1]));
             break;
         }
     }
