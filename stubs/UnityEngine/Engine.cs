@@ -152,6 +152,16 @@ namespace UnityEngine
 				Call(mb, "OnEnable");
 			}
 		}
+		// A behaviour whose object leaves the hierarchy or is destroyed: its coroutines stop, OnDisable if it was enabled
+		static void Disable(MonoBehaviour mb)
+		{
+			StopCoroutines(mb);
+			if (mb.onEnabled)
+			{
+				mb.onEnabled = false;
+				Call(mb, "OnDisable");
+			}
+		}
 		// Awake/OnEnable (and AudioSource.playOnAwake) for an object that became active in the hierarchy
 		internal static void Activate(GameObject g)
 		{
@@ -184,14 +194,7 @@ namespace UnityEngine
 				{
 					var mb = c as MonoBehaviour;
 					if (mb != null)
-					{
-						StopCoroutines(mb);
-						if (mb.onEnabled)
-						{
-							mb.onEnabled = false;
-							Call(mb, "OnDisable");
-						}
-					}
+						Disable(mb);
 					var a = c as AudioSource;
 					if (a != null)
 						a.OnDeactivate();
@@ -392,12 +395,7 @@ namespace UnityEngine
 				var mb = comp as MonoBehaviour;
 				if (mb != null)
 				{
-					StopCoroutines(mb);
-					if (mb.onEnabled)
-					{
-						mb.onEnabled = false;
-						Call(mb, "OnDisable");
-					}
+					Disable(mb);
 					if (mb.awoken)
 						Call(mb, "OnDestroy");
 				}
